@@ -1,0 +1,81 @@
+using UnityEngine;
+
+public class LevelHandler : MonoBehaviour {
+
+	public int day;
+
+	public PhysicsMaterial2D physicMaterial;
+
+	[Space]
+	public ObjectPool props;
+	public Material terrainMaterial;
+	public Texture2D reflTex;
+
+	[Space]
+	public Vector3 wire1pos;
+	public Vector3 wire2pos;
+
+	public int width = 96;
+	public int height = 46;
+	public Vector3 size = new Vector3(192, 10, 120);
+
+	public float scale = 75f;
+	public float scaleFinish = 75f;
+
+	public float scaleY = 1f;
+	public float scaleYFinish = 1f;
+
+	public AnimationCurve curve1 = AnimationCurve.Linear(0.0f, 0.0f, 1.0f, 1.0f);
+
+	public float scale2 = 50f;
+	public float scale2Finish = 50f;
+
+	public float scale2Y = 1f;
+	public float scale2YFinish = 1f;
+
+	public AnimationCurve curve2 = AnimationCurve.Linear(0.0f, 0.0f, 1.0f, 1.0f);
+	public float offset2 = 35f;
+
+	public bool use2nd = true;
+
+	public float trackLength = 1000f;
+
+	[Space]
+	public float EvilMuduSpeed = 4f;
+	public float EvilMuduAcc = 0.04f;
+
+	// Use this for initialization
+	public void initLevel () {
+		CameraFixed camera = GameObject.Find("CamController").GetComponent<CameraFixed>() as CameraFixed;
+		Vector3 vehiclePivot = GameObject.Find("VehiclePivot").transform.position;
+		GameObject world = GameObject.Find("World");
+
+		// Runs only when the persistent MainController is present; otherwise no car spawns and day
+		// keeps its inspector value.
+		if(GameObject.Find("MainController")) {
+			MainController lab = GameObject.Find("MainController").GetComponent<MainController>() as MainController;
+			day = lab.day;
+			GameObject car = lab.carList[lab.selectedCar].carPrefab;
+
+			GameObject player = Instantiate(car, vehiclePivot, Quaternion.identity) as GameObject;
+			CarHandler rb = player.GetComponent<CarHandler>() as CarHandler;
+
+			// Upgrade levels are copied as plain ints from the selected car's SafeInt fields.
+			rb.speedLvl = (int)lab.carList[lab.selectedCar].speedLvl;
+			rb.powerLvl = (int)lab.carList[lab.selectedCar].powerLvl;
+			rb.wheelLvl = (int)lab.carList[lab.selectedCar].wheelLvl;
+
+			rb.taxiSign.SetActive(lab.taxi);
+
+			MeshRenderer body = rb.gameObject.transform.Find("body").GetComponentInChildren<MeshRenderer>() as MeshRenderer;
+			// Renderer.material gives this car its own material instance, so the reflection
+			// texture does not change the shared prefab material.
+			body.material.SetTexture("_ReflTex", reflTex);
+			
+			player.transform.parent = world.transform;
+
+			// The camera follows the spawned instance, not the prefab.
+			camera.target = player.transform;
+		}
+	}
+}
