@@ -127,8 +127,9 @@ public class CameraFixed : MonoBehaviour
             soundMixer.SetFloat("Volume", -80);
         }
         main.SaveProgress();
-        main.day++;
+        int nextDay = main.day + 1;
         main.ResetGame(true);
+        main.day = nextDay;
     }
 
     public void videoAdX2()
