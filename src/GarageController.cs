@@ -719,13 +719,13 @@ public class GarageController : MonoBehaviour {
 		}
 
 		// These run after the level checks, so a car that has not been bought hides the upgrade
-		// buttons even if a level branch just turned them on.
+		// buttons even if a level branch just turned them on; a maxed level keeps its button hidden.
 		speedPriceTxt.gameObject.SetActive (main.carList [main.selectedCar].bought);
 		powerPriceTxt.gameObject.SetActive (main.carList [main.selectedCar].bought);
 		wheelPriceTxt.gameObject.SetActive (main.carList [main.selectedCar].bought);
-		speedButton.gameObject.SetActive (main.carList [main.selectedCar].bought);
-		powerButton.gameObject.SetActive (main.carList [main.selectedCar].bought);
-		wheelButton.gameObject.SetActive (main.carList [main.selectedCar].bought);
+		speedButton.gameObject.SetActive (main.carList [main.selectedCar].bought && main.carList [main.selectedCar].speedLvl < 9);
+		powerButton.gameObject.SetActive (main.carList [main.selectedCar].bought && main.carList [main.selectedCar].powerLvl < 9);
+		wheelButton.gameObject.SetActive (main.carList [main.selectedCar].bought && main.carList [main.selectedCar].wheelLvl < 9);
 
 		buyButton.SetActive(!main.carList [main.selectedCar].bought);
 		buyButtonGold.SetActive(!main.carList [main.selectedCar].bought);

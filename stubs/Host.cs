@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         /// <summary>
         /// Forgets every object, scene, input and time; PlayerPrefs are read again from dataPath.
+        /// Random is seeded alike at every start, so a run repeats.
         /// </summary>
         public static void Reset(string dataPath)
         {
@@ -17,6 +18,7 @@ namespace UnityEngine
             Time.time = 0;
             Time.deltaTime = 0;
             Time.timeScale = 1;
+            Random.rng = new System.Random(0);
             Application.targetFrameRate = -1;
             Application.quit = false;
             Application.persistentDataPath = dataPath;
