@@ -133,12 +133,7 @@ public class RaceTests : GameTest
         Assert.Equal((1, 1), (Cam.raceUpgradeParts, Cam.raceCarParts));
         Assert.Equal((parts - 1, carParts - 1), (Active("upgradePart"), Active("carPart")));
         Assert.Equal("1", Text("partsTxt"));
-        Assert.Contains(FindObjects<StolbHandler>(), p => p.wire1.GetPosition(4) != Vector3.zero && p.wire2.GetPosition(2).y < p.wire2.GetPosition(4).y / 2);
-    }
-
-    static T[] FindObjects<T>()
-    {
-        return Object.FindObjectsOfType<T>();
+        Assert.Contains(Object.FindObjectsOfType<StolbHandler>(), p => p.wire1.GetPosition(4) != Vector3.zero && p.wire2.GetPosition(2).y < p.wire2.GetPosition(4).y / 2);
     }
 
     [Fact]
