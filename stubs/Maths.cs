@@ -13,7 +13,6 @@ namespace UnityEngine
         public float this[int i]
         {
             get { return i == 0 ? x : i == 1 ? y : throw new IndexOutOfRangeException(); }
-            set { if (i == 0) x = value; else if (i == 1) y = value; else throw new IndexOutOfRangeException(); }
         }
 
         public static Vector2 zero => new Vector2(0, 0);
@@ -134,16 +133,6 @@ namespace UnityEngine
             a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
             a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
             a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-
-        public static Vector3 operator *(Quaternion q, Vector3 v)
-        {
-            // v + 2w(u x v) + 2u x (u x v), u = (x, y, z)
-            float cx = q.y * v.z - q.z * v.y, cy = q.z * v.x - q.x * v.z, cz = q.x * v.y - q.y * v.x;
-            return new Vector3(
-                v.x + 2 * (q.w * cx + q.y * cz - q.z * cy),
-                v.y + 2 * (q.w * cy + q.z * cx - q.x * cz),
-                v.z + 2 * (q.w * cz + q.x * cy - q.y * cx));
-        }
     }
 
     public static class Mathf
@@ -220,7 +209,6 @@ namespace UnityEngine
 
         public static Color white => new Color(1, 1, 1, 1);
         public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
-        public static Color black => new Color(0, 0, 0, 1);
 
         public static bool operator ==(Color p, Color q)
         {
@@ -279,8 +267,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent) { }
     }
 
     public enum TextAnchor

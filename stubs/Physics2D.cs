@@ -68,8 +68,6 @@ namespace UnityEngine
         public Vector2 point;
         public float distance;
         public Collider2D collider;
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public struct LayerMask
