@@ -288,30 +288,26 @@ public static class Scenes
         }
         O("VehiclePivot", world, true, 32, 3);
         Pool("coinsPool", world, true, (coin, 40), (upgradePart, 40), (carPart, 24), (pole, 16));
-        // terrain1..3 loop along the road; "preview" (off the road, below it) carries tmp.
-        var gens = new MeshGen[4];
-        for (int i = 0; i < 4; i++)
+        // terrain1..3 loop along the road; terrain1 also carries tmp, which rebuilds it at tmp's index.
+        var gens = new MeshGen[3];
+        for (int i = 0; i < 3; i++)
         {
-            var t = O(i < 3 ? "terrain" + (i + 1) : "preview", world, true, i < 3 ? Size.x * i : 0, i < 3 ? 0 : -100);
-            if (i < 3)
-            {
-                t.tag = "road";
-                t.layer = 8;
-            }
+            var t = O("terrain" + (i + 1), world, true, Size.x * i, 0);
+            t.tag = "road";
+            t.layer = 8;
             var mg = gens[i] = t.AddComponent<MeshGen>();
             mg.lastNormals = new Vector3[0];
             mg.width = 32;
             mg.height = 8;
             mg.size = Size;
-            mg.currentIndex = i % 3;
+            mg.currentIndex = i;
         }
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < 3; i++)
         {
             gens[i].prevNormals = gens[(i + 2) % 3];
-            gens[i].nextMeshGen = i < 3 ? gens[i + 1] : null;
+            gens[i].nextMeshGen = i < 2 ? gens[i + 1] : null;
         }
-        gens[3].propsPool = props[0];
-        gens[3].gameObject.AddComponent<tmp>();
+        gens[0].gameObject.AddComponent<tmp>();
         var fin = O("Finish", world).AddComponent<FinishTrigger>();
         fin.camController = cf;
         fin.ps = fin.gameObject.AddComponent<ParticleSystem>();

@@ -301,12 +301,12 @@ public class RaceTests : GameTest
     public void TmpRebuildsItsChunkAtItsIndex()
     {
         Race();
-        MeshGen preview = Find<MeshGen>("preview");
-        Vector2[] before = Find<EdgeCollider2D>("preview").points;
-        Find<tmp>("preview").gen = true;
+        MeshGen terrain = Find<MeshGen>("terrain1");
+        Vector2[] before = Find<EdgeCollider2D>("terrain1").points;
+        Find<tmp>("terrain1").gen = true;
         Do("frames 1");
-        Assert.Equal(2, preview.currentIndex);
-        Assert.NotEqual(before, Find<EdgeCollider2D>("preview").points);
+        Assert.Equal(2, terrain.currentIndex);
+        Assert.NotEqual(before, Find<EdgeCollider2D>("terrain1").points);
     }
 
     [Fact]
