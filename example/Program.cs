@@ -169,8 +169,9 @@ public static class Commands
 
     static bool Missing(object o, string name, TextWriter output)
     {
-        if (o == null || (o is UnityEngine.Object u && !u)) output.WriteLine("not found: " + name);
-        return o == null || (o is UnityEngine.Object v && !v);
+        bool missing = o == null || (o is UnityEngine.Object u && !u);
+        if (missing) output.WriteLine("not found: " + name);
+        return missing;
     }
 
     // The player's car: what the camera follows.
