@@ -229,7 +229,7 @@ public class CameraFixed : MonoBehaviour
                 starIcon.SetActive(true);
             }
 
-            nextButton.SetActive(false);
+            nextButton.SetActive(sucsess);
             // With no upgrade parts there is nothing to double.
             if (raceUpgradeParts == 0)
             {
@@ -685,7 +685,10 @@ public class CameraFixed : MonoBehaviour
                     wheel.motor = motor;
                     wheel.useMotor = true;
 
-                    stops.SetActive(true);
+                    if (stops != null)
+                    {
+                        stops.SetActive(true);
+                    }
                 }
             }
         }

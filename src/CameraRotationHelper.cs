@@ -67,12 +67,12 @@ public class CameraRotationHelper : MonoBehaviour
                 // in reverse.
                 curve_t = 1 - curve.Evaluate(1 - (Time.time - startTime) / timeToMove);
             }
-            transform.localRotation = Quaternion.Lerp(Quaternion.Euler(new Vector3(transform.localRotation.x, transform.localRotation.y, baseRotationCurrent)), Quaternion.Euler(new Vector3(transform.localRotation.x, transform.localRotation.y, targetRotationCurrent)), curve_t);
+            transform.localRotation = Quaternion.Lerp(Quaternion.Euler(new Vector3(transform.localRotation.eulerAngles.x, transform.localRotation.eulerAngles.y, baseRotationCurrent)), Quaternion.Euler(new Vector3(transform.localRotation.eulerAngles.x, transform.localRotation.eulerAngles.y, targetRotationCurrent)), curve_t);
             // Advances once per frame until timeToMove has elapsed.
             yield return new WaitForEndOfFrame();
         }
         // Snaps to the exact end angle, since the loop stops short of t = 1.
-        transform.localRotation = Quaternion.Euler(new Vector3(transform.localRotation.x, transform.localRotation.y,_lookUp ? targetRotation : baseRotation));
+        transform.localRotation = Quaternion.Euler(new Vector3(transform.localRotation.eulerAngles.x, transform.localRotation.eulerAngles.y,_lookUp ? targetRotation : baseRotation));
         yield return null;
     }
 }

@@ -29,7 +29,7 @@ public class EngineSound : MonoBehaviour {
 			for (i = 0; i < sounds.Length; i++) {
 				// Each sound peaks at rpm (i+1)/n and fades quadratically away from it.
 				sounds [i].volume = Mathf.Clamp01 (1 - s1 * Mathf.Pow(currentRpm - (f * (i + 1)),2));
-				sounds [i].pitch = (Mathf.Clamp (s2 * (currentRpm - (f * 1)), -1f, 1f) * pitchStep) + 1;
+				sounds [i].pitch = (Mathf.Clamp (s2 * (currentRpm - (f * (i + 1))), -1f, 1f) * pitchStep) + 1;
 			}
 		}
 	}

@@ -230,6 +230,7 @@ public class GarageController : MonoBehaviour {
 		powerUI.SetActive(false);
 		wheelUI.SetActive(false);
 		tutorialUI.SetActive(true);
+		inStoreNow = true;
 	}
 
 	/// <summary>

@@ -219,6 +219,9 @@ public class GarageTests : GameTest
         Do("click unshowLevel");
         Assert.False(Shown("tutorialUI"));
         Assert.True(Shown("mainUI"));
+        Do("click showTutorial", "key Escape");
+        Assert.True(Shown("mainUI"));
+        Assert.False(Host.QuitCalled);
     }
 
     [Fact]

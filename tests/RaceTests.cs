@@ -85,6 +85,14 @@ public class RaceTests : GameTest
     }
 
     [Fact]
+    public void ACarWithoutStopLightsParksEveryWheel()
+    {
+        Car.carPrefab.transform.Find("stops").name = "noStops";
+        Race();
+        Assert.All(Wheels, w => Assert.True(w.useMotor && w.motor.maxMotorTorque == Driven.Motors[0].power));
+    }
+
+    [Fact]
     public void TheDistanceAndStarFollowTheFurthestPoint()
     {
         Race();
@@ -260,8 +268,9 @@ public class RaceTests : GameTest
         Assert.NotNull(Cam);
 
         int day = Main.day;
-        Cam.NextLevel();
-        Do("frames 120");
+        Cam.GameOver(true);
+        Assert.True(Shown("nextButton"));
+        Do("click nextButton", "frames 120");
         Assert.Equal(day + 1, Main.day);
         Assert.Equal(day + 1, Cam.level.day);
     }
@@ -284,7 +293,10 @@ public class RaceTests : GameTest
     {
         Race();
         Transform eye = Find<Transform>("Camera");
+        eye.localRotation = Quaternion.Euler(new Vector3(10, 20, 0));
         Do("touch lookUp", "frames 60");
+        Assert.Equal(10f, eye.localRotation.eulerAngles.x, 2);
+        Assert.Equal(20f, eye.localRotation.eulerAngles.y, 2);
         Assert.Equal(346f, eye.localRotation.eulerAngles.z, 2);
         Do("touch lookDown", "frames 60");
         Assert.Equal(0f, eye.localRotation.eulerAngles.z, 2);
