@@ -20,7 +20,7 @@ public class EngineSound : MonoBehaviour {
 		if (sounds.Length > 0) {
 			// Integer division: with 4 sounds this is 2^2 = 4, with 5 sounds also 4.
 			float s1 = Mathf.Pow (2, sounds.Length / 2);
-			float s2 = (float)(sounds.Length);
+			float s2 = sounds.Length;
 			float f = 1f / sounds.Length;
 
 			// Moves toward the target by a fixed step per frame, so it can overshoot slightly and

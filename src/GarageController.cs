@@ -624,17 +624,17 @@ public class GarageController : MonoBehaviour {
 		// Each bar's width is a share of imgWidth with level 9 as full. Level 3 of 450 gives 150.
 		speedImg.rectTransform.sizeDelta = new Vector2 (
 			imgWidth *
-			((float)main.carList [main.selectedCar].speedLvl / 9.0f),
+			(main.carList [main.selectedCar].speedLvl / 9.0f),
 			imgHeight
 		);
 		powerImg.rectTransform.sizeDelta = new Vector2 (
 			imgWidth *
-			((float)main.carList [main.selectedCar].powerLvl / 9.0f),
+			(main.carList [main.selectedCar].powerLvl / 9.0f),
 			imgHeight
 		);
 		wheelImg.rectTransform.sizeDelta = new Vector2 (
 			imgWidth *
-			((float)main.carList [main.selectedCar].wheelLvl / 9.0f),
+			(main.carList [main.selectedCar].wheelLvl / 9.0f),
 			imgHeight
 		);
 

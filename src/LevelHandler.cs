@@ -46,28 +46,28 @@ public class LevelHandler : MonoBehaviour {
 
 	// Use this for initialization
 	public void initLevel () {
-		CameraFixed camera = GameObject.Find("CamController").GetComponent<CameraFixed>() as CameraFixed;
+		CameraFixed camera = GameObject.Find("CamController").GetComponent<CameraFixed>();
 		Vector3 vehiclePivot = GameObject.Find("VehiclePivot").transform.position;
 		GameObject world = GameObject.Find("World");
 
 		// Runs only when the persistent MainController is present; otherwise no car spawns and day
 		// keeps its inspector value.
 		if(GameObject.Find("MainController")) {
-			MainController lab = GameObject.Find("MainController").GetComponent<MainController>() as MainController;
+			MainController lab = GameObject.Find("MainController").GetComponent<MainController>();
 			day = lab.day;
 			GameObject car = lab.carList[lab.selectedCar].carPrefab;
 
-			GameObject player = Instantiate(car, vehiclePivot, Quaternion.identity) as GameObject;
-			CarHandler rb = player.GetComponent<CarHandler>() as CarHandler;
+			GameObject player = Instantiate(car, vehiclePivot, Quaternion.identity);
+			CarHandler rb = player.GetComponent<CarHandler>();
 
 			// Upgrade levels are copied as plain ints from the selected car's SafeInt fields.
-			rb.speedLvl = (int)lab.carList[lab.selectedCar].speedLvl;
-			rb.powerLvl = (int)lab.carList[lab.selectedCar].powerLvl;
-			rb.wheelLvl = (int)lab.carList[lab.selectedCar].wheelLvl;
+			rb.speedLvl = lab.carList[lab.selectedCar].speedLvl;
+			rb.powerLvl = lab.carList[lab.selectedCar].powerLvl;
+			rb.wheelLvl = lab.carList[lab.selectedCar].wheelLvl;
 
 			rb.taxiSign.SetActive(lab.taxi);
 
-			MeshRenderer body = rb.gameObject.transform.Find("body").GetComponentInChildren<MeshRenderer>() as MeshRenderer;
+			MeshRenderer body = rb.gameObject.transform.Find("body").GetComponentInChildren<MeshRenderer>();
 			// Renderer.material gives this car its own material instance, so the reflection
 			// texture does not change the shared prefab material.
 			body.material.SetTexture("_ReflTex", reflTex);

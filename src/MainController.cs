@@ -252,7 +252,7 @@ public class MainController : MonoBehaviour
 		uiAnim.gameObject.SetActive(false);
 		if(scene == "_level") {
 			// Runs after the load, so the level's CamController must exist by now.
-			CameraFixed cf = GameObject.Find("CamController").GetComponent<CameraFixed>() as CameraFixed;
+			CameraFixed cf = GameObject.Find("CamController").GetComponent<CameraFixed>();
 			cf.getEscape = true;
 		}
 	}

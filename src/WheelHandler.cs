@@ -21,7 +21,7 @@ public class WheelHandler : MonoBehaviour {
 			MainController control = GameObject.Find("MainController").GetComponent<MainController>();
 			CarHandler car = transform.parent.gameObject.GetComponent<CarHandler>();
 			wheels = car.gameObject.GetComponents<WheelJoint2D>();
-			speed = 0.6f * Mathf.Lerp(Mathf.Abs(car.speedMin), Mathf.Abs(car.speedMax), car.upgradeCurve.Evaluate((int)control.carList[control.selectedCar].speedLvl/9f));
+			speed = 0.6f * Mathf.Lerp(Mathf.Abs(car.speedMin), Mathf.Abs(car.speedMax), car.upgradeCurve.Evaluate(control.carList[control.selectedCar].speedLvl/9f));
 		}
 	}
 
