@@ -53,21 +53,21 @@ public class LevelHandler : MonoBehaviour {
 		// Runs only when the persistent MainController is present; otherwise no car spawns and day
 		// keeps its inspector value.
 		if(GameObject.Find("MainController")) {
-			MainController lab = GameObject.Find("MainController").GetComponent<MainController>();
-			day = lab.day;
-			GameObject car = lab.carList[lab.selectedCar].carPrefab;
+			MainController main = GameObject.Find("MainController").GetComponent<MainController>();
+			day = main.day;
+			GameObject car = main.carList[main.selectedCar].carPrefab;
 
 			GameObject player = Instantiate(car, vehiclePivot, Quaternion.identity);
-			CarHandler rb = player.GetComponent<CarHandler>();
+			CarHandler carHandler = player.GetComponent<CarHandler>();
 
 			// Upgrade levels are copied as plain ints from the selected car's SafeInt fields.
-			rb.speedLvl = lab.carList[lab.selectedCar].speedLvl;
-			rb.powerLvl = lab.carList[lab.selectedCar].powerLvl;
-			rb.wheelLvl = lab.carList[lab.selectedCar].wheelLvl;
+			carHandler.speedLvl = main.carList[main.selectedCar].speedLvl;
+			carHandler.powerLvl = main.carList[main.selectedCar].powerLvl;
+			carHandler.wheelLvl = main.carList[main.selectedCar].wheelLvl;
 
-			rb.taxiSign.SetActive(lab.taxi);
+			carHandler.taxiSign.SetActive(main.taxi);
 
-			MeshRenderer body = rb.gameObject.transform.Find("body").GetComponentInChildren<MeshRenderer>();
+			MeshRenderer body = carHandler.gameObject.transform.Find("body").GetComponentInChildren<MeshRenderer>();
 			// Renderer.material gives this car its own material instance, so the reflection
 			// texture does not change the shared prefab material.
 			body.material.SetTexture("_ReflTex", reflTex);

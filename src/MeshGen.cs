@@ -180,8 +180,8 @@ public class MeshGen : MonoBehaviour
 				if (y == height/2)
 					points[x] = Vector2.Scale(new Vector2(scaler.x, scaler.y), new Vector2(x, h1));
 
-				Vector3 zer = new Vector3(x, h1, y-height/2);
-				vertices[y * width + x] = Vector3.Scale(scaler, zer);
+				Vector3 gridPoint = new Vector3(x, h1, y-height/2);
+				vertices[y * width + x] = Vector3.Scale(scaler, gridPoint);
 				uv[y * width + x] = Vector2.Scale(new Vector2(z, Mathf.Clamp(y-height/2 + 0.5f, 0 , 1)), UvCalc);
 				
 				// Antialiased colors are attenuated by the shader that is handling transparency.
@@ -190,7 +190,7 @@ public class MeshGen : MonoBehaviour
 				// MAKE CHECKPOINT
 				if (z > 0 && z % stopDist == 0) {
 					if (y == height/2) {
-						finish.position = Vector3.Scale(scaler, zer) + transform.position;
+						finish.position = Vector3.Scale(scaler, gridPoint) + transform.position;
 						finish.gameObject.GetComponent<FinishTrigger>().active = true;
 					}
 				}
@@ -200,16 +200,16 @@ public class MeshGen : MonoBehaviour
 					// Noise of 0..1 maps to coin types 0..2; type 0 is then promoted to 1 unless
 					// the car is fully upgraded, which forces 0.
 					int coinType = (int)Mathf.Round(Mathf.Clamp01(Mathf.PerlinNoise(
-						zer.x * 0.52f, zer.y * 0.52f)*2f - 0.5f) * 2);
+						gridPoint.x * 0.52f, gridPoint.y * 0.52f)*2f - 0.5f) * 2);
 					if (coinType == 0) coinType = 1;
 					if (coinType == 2 && difficult == 0) coinType = 1;
 					if (coinType > 0 && main.carList[main.selectedCar].powerLvl == 9 &&
 					main.carList[main.selectedCar].speedLvl == 9 && main.carList[main.selectedCar].wheelLvl == 9) coinType = 0;
 					
-					ObjectPoolItem coin = coinsPool.giveMe(coinType, gameObject, zer.y);
+					ObjectPoolItem coin = coinsPool.giveMe(coinType, gameObject, gridPoint.y);
 					if (coin) {
 						GameObject coinObj = coin.gameObject;
-						coinObj.transform.position = Vector3.Scale(scaler, zer) + gameObject.transform.position;
+						coinObj.transform.position = Vector3.Scale(scaler, gridPoint) + gameObject.transform.position;
 						coinObj.SetActive(true);
 						
 					}
@@ -221,11 +221,11 @@ public class MeshGen : MonoBehaviour
 						(trackLength + y) * 2.2f ) * 20);
 						// type of object
 						if (pR == 5 && currentIndex >= 0) {
-							ObjectPoolItem newPropsTest = propsPool.giveMe(0, gameObject, zer.y);
-							if (newPropsTest) {
-								GameObject newProps = newPropsTest.gameObject;
+							ObjectPoolItem newPropsItem = propsPool.giveMe(0, gameObject, gridPoint.y);
+							if (newPropsItem) {
+								GameObject newProps = newPropsItem.gameObject;
 								newProps.SetActive(true);
-								newProps.transform.position = Vector3.Scale(scaler, zer) + transform.position;
+								newProps.transform.position = Vector3.Scale(scaler, gridPoint) + transform.position;
 								
 								newProps.transform.Rotate(new Vector3(0, Random.Range(0, 3600)/10f, 0));
 								colors[y * width + x] = new Color(0.3f, 0.3f, 0.3f, 1f);
@@ -237,15 +237,15 @@ public class MeshGen : MonoBehaviour
 				// a pole.
 				if (y == height / 2 + 1) {
 					if ((steper+2) % 8 == 0) {
-						ObjectPoolItem coin = coinsPool.giveMe(3, gameObject, zer.y);
-						if (coin) {
-							GameObject coinObj = coin.gameObject;
-							coinObj.SetActive(true);
-							coinObj.transform.position = Vector3.Scale(scaler, zer) + transform.position;
+						ObjectPoolItem pole = coinsPool.giveMe(3, gameObject, gridPoint.y);
+						if (pole) {
+							GameObject poleObj = pole.gameObject;
+							poleObj.SetActive(true);
+							poleObj.transform.position = Vector3.Scale(scaler, gridPoint) + transform.position;
 							colors[y * width + x] = new Color(0.3f, 0.3f, 0.3f, 1f);
 							
-							LineRenderer wire1 = coinObj.GetComponent<StolbHandler>().wire1;
-							LineRenderer wire2 = coinObj.GetComponent<StolbHandler>().wire2;
+							LineRenderer wire1 = poleObj.GetComponent<StolbHandler>().wire1;
+							LineRenderer wire2 = poleObj.GetComponent<StolbHandler>().wire2;
 							
 							// The wire runs from this pole to the previous one stored on the
 							// level, sagging 0.75, 1.0, 0.75 at its quarter points; the very first

@@ -39,14 +39,14 @@ public class ObjectPool : MonoBehaviour {
     {
         Vector3 position = transform.position;
 		GameObject myInstance = Instantiate(item.prefab, position, Quaternion.identity);
-		ObjectPoolItem objscr = myInstance.AddComponent<ObjectPoolItem>();
-        objscr.timeToLive = item.timeToLive;
-        objscr.type = item.type;
+		ObjectPoolItem poolItem = myInstance.AddComponent<ObjectPoolItem>();
+        poolItem.timeToLive = item.timeToLive;
+        poolItem.type = item.type;
 
-		objscr.thePool = gameObject.GetComponent<ObjectPool>();
+		poolItem.thePool = gameObject.GetComponent<ObjectPool>();
 		myInstance.transform.parent = transform;
 		myInstance.transform.localPosition = new Vector3(0, 0, 0);
-        item.items.Add(objscr);
+        item.items.Add(poolItem);
 		myInstance.SetActive(false);
     }
 
@@ -88,10 +88,10 @@ public class ObjectPool : MonoBehaviour {
         {
             // The pick is driven by noise on randomNum rather than Random, so the same height
             // gives the same item; the result stays within 0..Count-1.
-            int ss = (int)Mathf.Round(Mathf.PerlinNoise(
+            int index = (int)Mathf.Round(Mathf.PerlinNoise(
                         randomNum,
                         all.Count * 0.5f) * (all.Count - 1));   
-            ObjectPoolItem selectedItem = all[ss];
+            ObjectPoolItem selectedItem = all[index];
             selectedItem.isActive = true;
             selectedItem.owner = owner;
             
