@@ -192,16 +192,13 @@ public class MainController : MonoBehaviour
 		//day done
 		if(days1.Count > 0) {
 			// An empty list is skipped, so a previously saved array stays in prefs.
-			int[] daysTMP = days1.ToArray();
-			PlayerPrefsX.SetIntArray("days1", daysTMP);
+			PlayerPrefsX.SetIntArray("days1", days1.ToArray());
 		}
 		if(days2.Count > 0) {
-			int[] daysTMP = days2.ToArray();
-			PlayerPrefsX.SetIntArray("days2", daysTMP);
+			PlayerPrefsX.SetIntArray("days2", days2.ToArray());
 		}
 		if(days3.Count > 0) {
-			int[] daysTMP = days3.ToArray();
-			PlayerPrefsX.SetIntArray("days3", daysTMP);
+			PlayerPrefsX.SetIntArray("days3", days3.ToArray());
 		}
 
 		ZPlayerPrefs.SetInt("soundOn", soundOn ? 1 : 0);

@@ -37,8 +37,7 @@ public class ObjectPool : MonoBehaviour {
     /// </summary>
     void newPoolItem(PoolItemClass item)
     {
-        Vector3 position = transform.position;
-		GameObject myInstance = Instantiate(item.prefab, position, Quaternion.identity);
+		GameObject myInstance = Instantiate(item.prefab, transform.position, Quaternion.identity);
 		ObjectPoolItem poolItem = myInstance.AddComponent<ObjectPoolItem>();
         poolItem.timeToLive = item.timeToLive;
         poolItem.type = item.type;
