@@ -51,7 +51,7 @@ public class MainController : MonoBehaviour
 	public int difficult = 0;
 	public int[] diffPricePerMan;
 
-	int i, tmp_int;
+	int i, boughtFlag;
 
 	// Use this for initialization
 	void Awake () {
@@ -124,18 +124,18 @@ public class MainController : MonoBehaviour
 			}
 
 			if(ZPlayerPrefs.HasKey("carBought_" + i)) {
-				tmp_int = ZPlayerPrefs.GetInt("carBought_" + i);
+				boughtFlag = ZPlayerPrefs.GetInt("carBought_" + i);
 				// Only a stored 1 sets bought; any other stored value leaves the inspector value.
-				if(tmp_int == 1) {
+				if(boughtFlag == 1) {
 					carList[i].bought = true;
 				}
 			} else {
 				if(carList[i].bought) {
-					tmp_int = 1;
+					boughtFlag = 1;
 				} else {
-					tmp_int = 0;
+					boughtFlag = 0;
 				}
-				ZPlayerPrefs.SetInt("carBought_" + i, tmp_int);
+				ZPlayerPrefs.SetInt("carBought_" + i, boughtFlag);
 			}
 		}
 
@@ -182,11 +182,11 @@ public class MainController : MonoBehaviour
 			ZPlayerPrefs.SetInt("upgradeParts_" + i, carList[i].upgradeParts);
 
 			if(carList[i].bought) {
-				tmp_int = 1;
+				boughtFlag = 1;
 			} else {
-				tmp_int = 0;
+				boughtFlag = 0;
 			}
-			ZPlayerPrefs.SetInt("carBought_" + i, tmp_int);
+			ZPlayerPrefs.SetInt("carBought_" + i, boughtFlag);
 		}
 
 		//day done
